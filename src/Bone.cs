@@ -1,4 +1,4 @@
-using VirtualTouch;
+using VTouch = VirtualTouch.VTouch;
 using UnityEngine;
 using System.Collections;
 

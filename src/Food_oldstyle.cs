@@ -41,8 +41,7 @@ public class Food_oldstyle : Touchable_Abstract
 		
 		saveRot = MyTransform.rotation;
 		
-		// MySpriteAnim is only assigned further down, so here it is still null unless something
-		// set it earlier.
+		MySpriteAnim = GetComponentInChildren<SpriteAnimsHelper>();
 		if(MySpriteAnim != null && MySpriteAnim.transform != MyTransform) {
 			saveLocPos = MySpriteAnim.transform.localPosition;
 		}

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using VirtualTouch;
+using VTouch = VirtualTouch.VTouch;
 
 /// <summary>
 /// Cream dollop the player drags over FrogSpot objects; rubbing drains both its own Power and each

@@ -104,8 +104,7 @@ public class GUI_Controller : MonoBehaviour
 		DontDestroyOnLoad(this.gameObject);
 		
 		NextMusic = WaitingRoomMusic;
-		// Build indices above 3 are treated as minigames. ChangeMusicSetting uses a threshold of 2
-		// for the same choice, so level 3 gets different music depending on which path picks it.
+		// Build indices above 3 are treated as minigames.
 		if(Application.loadedLevel > 3)
 			NextMusic = MinigameMusic;
 		
@@ -150,7 +149,7 @@ public class GUI_Controller : MonoBehaviour
 		else
 		{
 			NextMusic = WaitingRoomMusic;
-			if(Application.loadedLevel > 2)
+			if(Application.loadedLevel > 3)
 				NextMusic = MinigameMusic;
 			StartCoroutine("FadeInMusic", 1.0f);
 		}

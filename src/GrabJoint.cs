@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using VirtualTouch;
+using VTouch = VirtualTouch.VTouch;
 
 /// <summary>
 /// Pulls turtle legs: the touch point drags a spring joint and the feet aim at it, then ease back

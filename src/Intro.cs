@@ -37,10 +37,8 @@ public class Intro : MonoBehaviour {
 		// Init promotion service
 		MelreDor.Facade.OnApplicationStart();
 		
-		// The chosen name is never empty, and the movie played is always Intro.mp4, whatever the
-		// screen height.
 		if (movieFileName != string.Empty) {
-			MelreDor.Facade.PlayIntroMovie("Intro.mp4");
+			MelreDor.Facade.PlayIntroMovie(movieFileName);
 		}
 		
 		// Hold on to async

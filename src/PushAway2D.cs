@@ -24,9 +24,7 @@ public class PushAway2D : MonoBehaviour {
 		if(collPos.x < MyTransform.position.x) {
 			moveToDir *= -1;
 		}
-		// The arguments follow the (force, position) order, so the object's position is applied as
-		// the force at a point given by the direction.
-		myRB2D.AddForceAtPosition(MyTransform.position, dirNorm*7);
+		myRB2D.AddForceAtPosition(dirNorm*7, MyTransform.position);
 		myRB2D.AddForce(dirNorm*10 + moveToDir*5);
 	}
 }

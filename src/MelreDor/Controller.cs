@@ -588,10 +588,8 @@ namespace MelreDor
 		{
 			DebugUtil.Log( string.Format("Controller.OnApplicationStart(). ControllerState: {0}", State) );
 			
-			// This body runs whenever State is Hidden. That includes every ShowGUI after HideGUI,
-			// not only the first load. Each such pass counts another launch and adds the four
-			// Service/Promo handlers again.
-			if (State == ControllerState.Hidden)
+			// This body runs once, while State is still NotStarted.
+			if (State == ControllerState.NotStarted)
 			{
 				// State stays Starting during setup, so the TurnSettingsContentOn and
 				// TurnParentsContentOn calls below only log. ShowGUI then sets a visible state and
@@ -635,7 +633,20 @@ namespace MelreDor
 		/*! Called when Android code tells us that audio focus changed from headphones (android)*/
 		private void OnAudioFocusChange(string message)
 		{
-			
+			// message is Android's focusChange: losses are negative, gains positive.
+			int focusChange;
+			if (!int.TryParse(message, out focusChange) || focusChange == 0)
+			{
+				DebugUtil.Log("Controller.OnAudioFocusChange: unknown change " + message);
+			}
+			else if (focusChange < 0)
+			{
+				StartCoroutine( PauseAudio() );
+			}
+			else
+			{
+				StartCoroutine( ResumeAudio() );
+			}
 		}
 		
 		void OnSettingsTap()
@@ -829,6 +840,17 @@ namespace MelreDor
 
 		public void ShowParentalLock( Action successAction, Action canceledOrFailedAction )
 		{
+			Controller.successAction = successAction;
+			Controller.canceledOrFailedAction = canceledOrFailedAction;
+			ParentalLock.Show( delegate(bool success) {
+				var action = success ? Controller.successAction : Controller.canceledOrFailedAction;
+				Controller.successAction = null;
+				Controller.canceledOrFailedAction = null;
+				if (action != null)
+				{
+					action();
+				}
+			});
 		}
 
 		private static Action successAction;

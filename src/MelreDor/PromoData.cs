@@ -1,0 +1,10 @@
+namespace MelreDor
+{
+	/*! \brief The promo service's answer */
+	public class PromoData
+	{
+		public ServiceMode	Mode;
+		public string		ImageUrl;
+		public string		PageUrl;
+	}
+}

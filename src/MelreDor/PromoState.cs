@@ -1,0 +1,11 @@
+namespace MelreDor
+{
+	/*! Where the promo image load is */
+	public enum PromoState
+	{
+		Cleared,
+		Loading,
+		Failed,
+		Complete
+	}
+}

@@ -1,0 +1,109 @@
+// Stand-in of the Unity engine: Physics, Rigidbody, Collider, BoxCollider, SphereCollider, Joint, SpringJoint, Collision (3D bodies move in x, y and turn about z).
+namespace UnityEngine
+{
+	public static class Physics
+	{
+		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
+		internal static void Reset() { gravity = new Vector3(0f, -9.81f, 0f); }
+	}
+
+	public sealed class Rigidbody : Component
+	{
+		public Vector3 velocity;
+		public Vector3 angularVelocity;     // radians per second; only z is used
+		public float mass = 1f;
+		public float drag;
+		public float angularDrag = 0.05f;
+		public bool useGravity = true;
+		public bool isKinematic;
+
+		internal Vector3 m_Force;
+		internal float m_Torque;
+
+		public void AddForce(Vector3 force) { m_Force += force; }
+		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
+		public void AddTorque(Vector3 torque) { m_Torque += torque.z; }
+		public void AddForceAtPosition(Vector3 force, Vector3 position)
+		{
+			m_Force += force;
+			Vector3 r = position - transform.position;
+			m_Torque += r.x * force.y - r.y * force.x;
+		}
+	}
+
+	public class Collider : Component
+	{
+		bool m_Enabled = true;
+		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
+		public bool isTrigger;
+
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					Rigidbody rb = t.GetComponent<Rigidbody>();
+					if (rb != null) return rb;
+				}
+				return null;
+			}
+		}
+	}
+
+	public sealed class BoxCollider : Collider
+	{
+		public Vector3 size = Vector3.one;
+		public Vector3 center;
+	}
+
+	public sealed class SphereCollider : Collider
+	{
+		public float radius = 0.5f;
+		public Vector3 center;
+	}
+
+	[RequireComponent(typeof(Rigidbody))]
+	public class Joint : Component
+	{
+		Rigidbody m_ConnectedBody;
+		public Vector3 anchor;              // in this body's space
+		public Vector3 connectedAnchor;     // in connectedBody's space, or world space without one
+		public bool autoConfigureConnectedAnchor = true;
+
+		// With autoConfigureConnectedAnchor the connected anchor is put where this anchor is now.
+		public Rigidbody connectedBody
+		{
+			get { return m_ConnectedBody; }
+			set
+			{
+				m_ConnectedBody = value;
+				if (!autoConfigureConnectedAnchor) return;
+				Vector3 world = transform.TransformPoint(anchor);
+				connectedAnchor = value != null ? value.transform.InverseTransformPoint(world) : world;
+			}
+		}
+	}
+
+	// Pulls the anchors together with force spring * (stretch beyond maxDistance) and damper * closing speed.
+	public sealed class SpringJoint : Joint
+	{
+		public float spring = 10f;
+		public float damper = 0.2f;
+		public float minDistance;
+		public float maxDistance;
+	}
+
+	public class Collision
+	{
+		internal Collider m_Collider;
+		internal Rigidbody m_Rigidbody;
+		internal Vector3 m_RelativeVelocity;
+
+		public Collider collider { get { return m_Collider; } }
+		public Rigidbody rigidbody { get { return m_Rigidbody; } }
+		public Transform transform { get { return gameObject.transform; } }
+		public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject; } }
+		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
+	}
+}
