@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		internal readonly string m_Name;
 		internal AndroidJavaObject(string name, bool named) { m_Name = name; }
-		public AndroidJavaObject(string className, params object[] args) { m_Name = className; }
 
 		static string Arg(object a)
 		{
@@ -34,13 +33,7 @@ namespace UnityEngine
 		}
 
 		public void Call(string methodName, params object[] args) { Answer<object>(methodName, args); }
-		public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
-		public void CallStatic(string methodName, params object[] args) { Answer<object>(methodName, args); }
-		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
-		public T Get<T>(string fieldName) { return Answer<T>(fieldName, null); }
-		public void Set<T>(string fieldName, T val) { Answer<object>(fieldName, new object[] { val }); }
 		public T GetStatic<T>(string fieldName) { return Answer<T>(fieldName, null); }
-		public void SetStatic<T>(string fieldName, T val) { Answer<object>(fieldName, new object[] { val }); }
 		public void Dispose() { }
 	}
 

@@ -7,7 +7,7 @@ namespace UnityEngine
 {
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 	public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum PlayMode { StopSameLayer = 0 }
 
 	public sealed class AnimationEvent
 	{
@@ -23,7 +23,6 @@ namespace UnityEngine
 		internal readonly List<AnimationEvent> m_Events = new List<AnimationEvent>();
 		public float length { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; } = true;
 		public void AddEvent(AnimationEvent evt) { m_Events.Add(evt); m_Events.Sort((a, b) => a.time.CompareTo(b.time)); }
 	}
 
@@ -69,7 +68,7 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour, IEnumerable
 	{
 		readonly List<AnimationState> m_States = new List<AnimationState>();
-		class Queued { public string name; public float fade; public QueueMode mode; public AnimationState state; }
+		class Queued { public float fade; public AnimationState state; }
 		readonly List<Queued> m_Queue = new List<Queued>();
 
 		public AnimationClip clip { get; set; }
@@ -92,7 +91,6 @@ namespace UnityEngine
 			m_States.Add(new AnimationState { m_Owner = this, name = newName, m_ReportName = newName, clip = clip, wrapMode = clip.wrapMode });
 		}
 		public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
-		public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
 
 		AnimationState Find(string name, string caller)
 		{
@@ -137,9 +135,7 @@ namespace UnityEngine
 		}
 
 		public AnimationState PlayQueued(string animation) { return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
-		public AnimationState PlayQueued(string animation, QueueMode queue) { return PlayQueued(animation, queue, PlayMode.StopSameLayer); }
 		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { return Enqueue(animation, 0f, queue); }
-		public AnimationState CrossFadeQueued(string animation) { return CrossFadeQueued(animation, 0.3f, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength) { return CrossFadeQueued(animation, fadeLength, QueueMode.CompleteOthers, PlayMode.StopSameLayer); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) { return CrossFadeQueued(animation, fadeLength, queue, PlayMode.StopSameLayer); }
 		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) { return Enqueue(animation, fadeLength, queue); }
@@ -152,7 +148,7 @@ namespace UnityEngine
 			if (src == null) return null;
 			var clone = new AnimationState { m_Owner = this, name = animation + " - Queued Clone", m_ReportName = src.m_ReportName, clip = src.clip, wrapMode = src.wrapMode, speed = src.speed, layer = src.layer, m_QueuedClone = true };
 			m_States.Add(clone);
-			var q = new Queued { name = animation, fade = fade, mode = queue, state = clone };
+			var q = new Queued { fade = fade, state = clone };
 			if (queue == QueueMode.PlayNow) StartQueued(q);
 			else { m_Queue.Add(q); TryQueue(); }
 			return clone;
@@ -200,9 +196,7 @@ namespace UnityEngine
 		}
 
 		public void Stop() { foreach (AnimationState s in m_States.ToArray()) StopState(s); m_Queue.Clear(); }
-		public void Stop(string name) { foreach (AnimationState s in m_States.ToArray()) if (s.name == name) StopState(s); }
 		public void Rewind() { foreach (AnimationState s in m_States) s.time = 0f; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0f; }
 
 		bool Usable() { return gameObject != null && gameObject.activeInHierarchy; }
 		internal void Started(AnimationState s) { Host.Emit("anim " + name + " " + s.m_ReportName); }

@@ -6,12 +6,9 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; private set; }
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+			return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
 		}
 	}
 
@@ -43,7 +40,6 @@ namespace UnityEngine
 		int m_StartFrame = -1;   // the frame it started in (the playhead moves from the next one)
 
 		public bool isPlaying { get { return m_Playing || Engine.TimeNow < m_OneShotEnd; } }
-		public float time { get { return (float)m_Playhead; } set { m_Playhead = Math.Max(0f, value); } }
 
 		public void Play() { Schedule(Engine.TimeNow); }
 		public void PlayDelayed(float delay) { Schedule(Engine.TimeNow + Math.Max(0f, delay)); }

@@ -26,10 +26,6 @@ namespace UnityEngine
 	public struct LayerMask
 	{
 		static readonly List<string> s_Names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-		int m_Mask;
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-		public static implicit operator LayerMask(int intVal) { return new LayerMask { m_Mask = intVal }; }
 
 		// Built-in layers keep Unity's numbers; any other name gets the next free user layer (8..31) when first asked.
 		public static int NameToLayer(string layerName)

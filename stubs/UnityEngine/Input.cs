@@ -10,8 +10,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -23,7 +21,6 @@ namespace UnityEngine
 
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }
 		public static int touchCount { get { return s_Touches.Length; } }
-		public static Touch GetTouch(int index) { return s_Touches[index]; }
 
 		internal static void Reset() { s_Fingers.Clear(); s_Touches = new Touch[0]; }
 
@@ -44,7 +41,7 @@ namespace UnityEngine
 			var list = new List<Touch>();
 			foreach (Finger f in s_Fingers.ToArray())
 			{
-				var t = new Touch { fingerId = f.id, tapCount = 1, deltaTime = Engine.DeltaTime };
+				var t = new Touch { fingerId = f.id };
 				if (!f.began)
 				{
 					f.began = true;

@@ -19,8 +19,6 @@ namespace UnityEngine
 		bool m_Playing, m_Paused;
 		double m_Emitted;
 
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
-
 		public void Play() { Play(true); }
 		public void Play(bool withChildren)
 		{
@@ -33,8 +31,6 @@ namespace UnityEngine
 				Host.Emit("particles " + ps.name);
 			}
 		}
-		public void Stop() { Stop(true); }
-		public void Stop(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) { ps.m_Playing = false; ps.m_Paused = false; } }
 		public void Pause() { Pause(true); }
 		public void Pause(bool withChildren) { foreach (ParticleSystem ps in Systems(withChildren)) if (ps.m_Playing) ps.m_Paused = true; }
 		public void Emit(int count) { particleCount += Math.Max(0, count); }

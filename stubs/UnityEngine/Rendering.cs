@@ -14,14 +14,12 @@ namespace UnityEngine
 			get { return m_Shared.Length > 0 ? m_Shared[0] : null; }
 			set { if (m_Shared.Length == 0) m_Shared = new Material[1]; m_Shared[0] = value; m_Instanced = false; }
 		}
-		public Material[] sharedMaterials { get { return (Material[])m_Shared.Clone(); } set { m_Shared = value == null ? new Material[0] : (Material[])value.Clone(); m_Instanced = false; } }
 		// The first access gives this renderer its own copies of the shared materials, as in Unity.
 		public Material material
 		{
 			get { Instance(); return sharedMaterial; }
 			set { sharedMaterial = value; m_Instanced = true; }
 		}
-		public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterials = value; m_Instanced = true; } }
 		void Instance()
 		{
 			if (m_Instanced) return;
@@ -49,10 +47,7 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
-		readonly Dictionary<int, float> m_Weights = new Dictionary<int, float>();
 		public Mesh sharedMesh { get; set; }
-		public float GetBlendShapeWeight(int index) { float w; return m_Weights.TryGetValue(index, out w) ? w : 0f; }
-		public void SetBlendShapeWeight(int index, float value) { m_Weights[index] = value; }
 	}
 
 	public class Material : Object
@@ -77,20 +72,11 @@ namespace UnityEngine
 
 		public Shader shader { get; set; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
 		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public void SetColor(string propertyName, Color c) { m_Colors[propertyName] = c; }
-		public void SetColor(int nameID, Color c) { SetColor(Shader.NameOf(nameID), c); }
 		public Color GetColor(string propertyName) { Color c; return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white; }
-		public Color GetColor(int nameID) { return GetColor(Shader.NameOf(nameID)); }
-		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
-		public void SetFloat(int nameID, float value) { SetFloat(Shader.NameOf(nameID), value); }
-		public float GetFloat(string propertyName) { float f; return m_Floats.TryGetValue(propertyName, out f) ? f : 0f; }
-		public float GetFloat(int nameID) { return GetFloat(Shader.NameOf(nameID)); }
-		void SetTexture(string propertyName, Texture texture) { m_Textures[propertyName] = texture; }
-		Texture GetTexture(string propertyName) { Texture t; return m_Textures.TryGetValue(propertyName, out t) ? t : null; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
@@ -117,32 +103,17 @@ namespace UnityEngine
 		public static void SetGlobalColor(int nameID, Color color) { SetGlobalColor(NameOf(nameID), color); }
 		public static void SetGlobalFloat(string propertyName, float value) { s_Floats[propertyName] = value; }
 		public static void SetGlobalFloat(int nameID, float value) { SetGlobalFloat(NameOf(nameID), value); }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { SetGlobalColor(propertyName, new Color(vec.x, vec.y, vec.z, vec.w)); }
 		public static Color GetGlobalColor(string propertyName) { Color c; return s_Colors.TryGetValue(propertyName, out c) ? c : new Color(0f, 0f, 0f, 0f); }
-		public static Color GetGlobalColor(int nameID) { return GetGlobalColor(NameOf(nameID)); }
-		public static float GetGlobalFloat(string propertyName) { float f; return s_Floats.TryGetValue(propertyName, out f) ? f : 0f; }
-		public static float GetGlobalFloat(int nameID) { return GetGlobalFloat(NameOf(nameID)); }
 	}
 
 
 	public class Texture : Object
 	{
-		public virtual int width { get; set; }
-		public virtual int height { get; set; }
 	}
 
 	public class Texture2D : Texture
 	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-		public bool Resize(int w, int h) { width = w; height = h; return true; }
-		// Reads the size from a PNG header; the pixels stay blank.
-		public bool LoadImage(byte[] data)
-		{
-			if (data == null || data.Length < 24 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-			Resize(BigEndian(data, 16), BigEndian(data, 20));
-			return true;
-		}
-		static int BigEndian(byte[] d, int i) { return (d[i] << 24) | (d[i + 1] << 16) | (d[i + 2] << 8) | d[i + 3]; }
+		public Texture2D(int width, int height) { }
 	}
 
 	public sealed class Mesh : Object
@@ -164,7 +135,6 @@ namespace UnityEngine
 			}
 			set { m_Bounds = value; m_BoundsSet = true; }
 		}
-		public void RecalculateBounds() { m_BoundsSet = false; }
 		public int blendShapeCount { get; set; }
 		// Joins the meshes' vertices (moved by each transform) and triangles into this one.
 		public void CombineMeshes(CombineInstance[] combine)
@@ -187,7 +157,6 @@ namespace UnityEngine
 	public struct CombineInstance
 	{
 		public Mesh mesh { get; set; }
-		public int subMeshIndex { get; set; }
 		public Matrix4x4 transform { get; set; }
 	}
 

@@ -8,11 +8,9 @@ namespace UnityEngine
 	public class TextAsset : Object
 	{
 		internal string m_Text = "";
-		internal byte[] m_Bytes = new byte[0];
 		public TextAsset() { }
-		public TextAsset(string text) { m_Text = text ?? ""; m_Bytes = System.Text.Encoding.UTF8.GetBytes(m_Text); }
+		public TextAsset(string text) { m_Text = text ?? ""; }
 		public string text { get { return m_Text; } }
-		public byte[] bytes { get { return m_Bytes; } }
 		public override string ToString() { return m_Text; }
 	}
 
@@ -38,7 +36,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
 		public static Object Load(string path, Type systemTypeInstance)
 		{
@@ -51,7 +48,7 @@ namespace UnityEngine
 				string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ext);
 				if (!File.Exists(file)) continue;
 				byte[] bytes = File.ReadAllBytes(file);
-				var ta = new TextAsset { m_Bytes = bytes, m_Text = System.Text.Encoding.UTF8.GetString(bytes), name = Path.GetFileName(path) };
+				var ta = new TextAsset { m_Text = System.Text.Encoding.UTF8.GetString(bytes), name = Path.GetFileName(path) };
 				s_Assets[path + "\u0000file"] = ta;
 				return ta;
 			}

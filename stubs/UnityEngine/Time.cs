@@ -21,11 +21,8 @@ namespace UnityEngine
 		public static string loadedLevelName { get { return Scenes.LoadedName; } }
 
 		// Both load on the next frame (Unity also finishes a LoadLevel at the end of the frame).
-		public static void LoadLevel(int index) { LoadLevel(Scenes.Registered[index].Key); }
 		public static void LoadLevel(string name) { Scenes.Queue(name); }
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(Scenes.Registered[index].Key); }
 		public static AsyncOperation LoadLevelAsync(string name) { return Scenes.Queue(name); }
-		public static void Quit() { Host.Quit(); }
 	}
 
 	public static class Screen

@@ -13,11 +13,9 @@ namespace UnityEngine
 		bool m_Done;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
-		Texture2D m_Texture;
 
 		public WWW(string url)
 		{
-			this.url = url;
 			Uri uri;
 			if (!Uri.TryCreate(url, UriKind.Absolute, out uri)) { Fail("Malformed URL"); return; }
 			if (uri.IsFile)
@@ -55,20 +53,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public string url { get; private set; }
-		public bool isDone { get { return Poll(); } }
 		public string error { get { Poll(); return m_Error; } }
 		public byte[] bytes { get { Poll(); return m_Bytes; } }
 		public string text { get { Poll(); return System.Text.Encoding.UTF8.GetString(m_Bytes); } }
-		public Texture2D texture
-		{
-			get
-			{
-				Poll();
-				if (m_Texture == null) { m_Texture = new Texture2D(2, 2); m_Texture.LoadImage(m_Bytes); m_Texture.name = Path.GetFileName(url); }
-				return m_Texture;
-			}
-		}
 		public void Dispose() { }
 	}
 }

@@ -9,20 +9,7 @@ namespace UnityEngine
 		internal static readonly HashSet<int> s_IgnoredLayers = new HashSet<int>();
 
 		static int Key(int a, int b) { return a < b ? a * 32 + b : b * 32 + a; }
-		public static void IgnoreLayerCollision(int layer1, int layer2) { IgnoreLayerCollision(layer1, layer2, true); }
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-		{
-			if (ignore) s_IgnoredLayers.Add(Key(layer1, layer2)); else s_IgnoredLayers.Remove(Key(layer1, layer2));
-		}
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return s_IgnoredLayers.Contains(Key(layer1, layer2)); }
-
-		// The topmost enabled collider of an active object containing the point, or null.
-		public static Collider2D OverlapPoint(Vector2 point)
-		{
-			foreach (Collider2D c in Object.FindObjectsOfType(typeof(Collider2D)))
-				if (c.enabled && c.OverlapPoint(point)) return c;
-			return null;
-		}
 
 		internal static void Reset()
 		{
@@ -36,7 +23,6 @@ namespace UnityEngine
 		public float bounciness;
 		public float friction = 0.4f;
 
-		public PhysicsMaterial2D() { }
 		public PhysicsMaterial2D(string name) { this.name = name; }
 	}
 
@@ -46,9 +32,6 @@ namespace UnityEngine
 		internal Rigidbody2D m_Rigidbody;
 		internal Vector2 m_RelativeVelocity;
 
-		public Collider2D collider { get { return m_Collider; } }
-		public Rigidbody2D rigidbody { get { return m_Rigidbody; } }
-		public Transform transform { get { return gameObject.transform; } }
 		public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject; } }
 		public Vector2 relativeVelocity { get { return m_RelativeVelocity; } }
 	}

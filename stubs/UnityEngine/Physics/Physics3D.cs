@@ -21,14 +21,6 @@ namespace UnityEngine
 		internal float m_Torque;
 
 		public void AddForce(Vector3 force) { m_Force += force; }
-		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z)); }
-		public void AddTorque(Vector3 torque) { m_Torque += torque.z; }
-		public void AddForceAtPosition(Vector3 force, Vector3 position)
-		{
-			m_Force += force;
-			Vector3 r = position - transform.position;
-			m_Torque += r.x * force.y - r.y * force.x;
-		}
 	}
 
 	public class Collider : Component
@@ -96,14 +88,8 @@ namespace UnityEngine
 
 	public class Collision
 	{
-		internal Collider m_Collider;
-		internal Rigidbody m_Rigidbody;
 		internal Vector3 m_RelativeVelocity;
 
-		public Collider collider { get { return m_Collider; } }
-		public Rigidbody rigidbody { get { return m_Rigidbody; } }
-		public Transform transform { get { return gameObject.transform; } }
-		public GameObject gameObject { get { return m_Rigidbody != null ? m_Rigidbody.gameObject : m_Collider.gameObject; } }
 		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
 	}
 }

@@ -478,8 +478,8 @@ namespace UnityEngine
 					}
 					else
 					{
-						Send(messages, a, "OnCollisionEnter", new Collision { m_Collider = (Collider)b.col, m_Rigidbody = b.body == null ? null : (Rigidbody)b.body.comp, m_RelativeVelocity = rel });
-						Send(messages, b, "OnCollisionEnter", new Collision { m_Collider = (Collider)a.col, m_Rigidbody = a.body == null ? null : (Rigidbody)a.body.comp, m_RelativeVelocity = -rel });
+						Send(messages, a, "OnCollisionEnter", new Collision { m_RelativeVelocity = rel });
+						Send(messages, b, "OnCollisionEnter", new Collision { m_RelativeVelocity = -rel });
 					}
 				}
 			}
