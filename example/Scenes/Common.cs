@@ -51,6 +51,23 @@ namespace Example
 			return helper;
 		}
 
+		public static AnimationEvent Event(float time, string function)
+		{
+			var e = new AnimationEvent();
+			e.time = time;
+			e.functionName = function;
+			return e;
+		}
+
+		/// <summary>An AudioSource on the object that stays quiet until a script plays it.</summary>
+		public static AudioSource Source(GameObject go, AudioClip clip = null)
+		{
+			var s = go.AddComponent<AudioSource>();
+			s.playOnAwake = false;
+			s.clip = clip;
+			return s;
+		}
+
 		public static SpriteAnimsHelper.SpriteAnimation Frames(string name, int frameCount, float fps = 12f, bool loop = false)
 		{
 			var a = new SpriteAnimsHelper.SpriteAnimation();
@@ -184,8 +201,8 @@ namespace Example
 			var flerp = Obj("ResetFlerp", 0, FlerpMotion.HiddenY, 2f, t);
 			flerp.AddComponent<FlerpMotion>();
 			gc.ResetFlerp = Art.Anim(flerp,
-				Art.Clip("ResetButtonEnter", 1.0f, AnimEvent(0.9f, "Enter")),
-				Art.Clip("ResetButtonAway", 1.0f, AnimEvent(0.1f, "Away")));
+				Art.Clip("ResetButtonEnter", 1.0f, Art.Event(0.9f, "Enter")),
+				Art.Clip("ResetButtonAway", 1.0f, Art.Event(0.1f, "Away")));
 			gc.ResetFlerp.playAutomatically = false;
 
 			var home = Obj("FlerpHome", -1.5f, 0, 0, flerp.transform);
@@ -204,14 +221,6 @@ namespace Example
 
 			go.SetActive(true);
 			return go;
-		}
-
-		static AnimationEvent AnimEvent(float time, string function)
-		{
-			var e = new AnimationEvent();
-			e.time = time;
-			e.functionName = function;
-			return e;
 		}
 
 		static SpriteAnimsHelper Loader(string name, Transform parent)
@@ -234,8 +243,7 @@ namespace Example
 
 		static AudioSource Source(string name, Transform parent, bool loop)
 		{
-			var s = Obj(name, 0, 0, 0, parent).AddComponent<AudioSource>();
-			s.playOnAwake = false;
+			var s = Art.Source(Obj(name, 0, 0, 0, parent));
 			s.loop = loop;
 			return s;
 		}

@@ -143,10 +143,7 @@ namespace Example
 			flyBody.drag = 4f;
 			flyBody.angularDrag = 2f;
 			fly.AddComponent<CircleCollider2D>().radius = 0.3f;
-			var buzz = fly.AddComponent<AudioSource>();
-			buzz.playOnAwake = false;
-			buzz.clip = Art.Sound("FoodFlyBuzz", 1f);
-			buzz.loop = true;
+			Art.Source(fly, Art.Sound("FoodFlyBuzz", 1f)).loop = true;
 			Art.Sprite(fly, Art.Frames("Fly", 2, 24f, true), Art.Frames("Idle", 1));
 			var foodFly = fly.AddComponent<FoodFly>();
 			foodFly.TurnSpeeds = new Vector2(-3f, 3f);

@@ -43,7 +43,7 @@ namespace Example
 
 			var cottonGo = Obj("Cotton", -8.5f, -1.5f, 0);
 			cottonGo.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit/Transparent"));
-			Parts.Source(cottonGo);
+			Art.Source(cottonGo);
 			var cotton = cottonGo.AddComponent<Cotton>();
 			cotton.InTransform = Obj("CottonIn", -5.5f, -1.5f, 0).transform;
 			cotton.OutTransform = Obj("CottonOut", -8.5f, -6f, 0).transform;
@@ -61,7 +61,7 @@ namespace Example
 
 			var patchGo = Obj("Patch", 8.5f, -3f, 0);
 			patchGo.AddComponent<MeshRenderer>();
-			Parts.Source(patchGo);
+			Art.Source(patchGo);
 			var patch = Parts.DragDrop(patchGo, "Patch");
 			patch.InTransform = Obj("PatchIn", 5f, -3f, 0).transform;
 			patch.MoveToTransform = woundGo.transform;
@@ -72,7 +72,7 @@ namespace Example
 			patchLook.SetActive(false);
 
 			var go = Obj("Heal_Cat", 0, 0, 0);
-			Parts.Source(go, Art.Sound("CatAngry", 1f));
+			Art.Source(go, Art.Sound("CatAngry", 1f));
 			var cat = go.AddComponent<Heal_Cat>();
 			cat.cottonPiece = cotton;
 			cat.flask = flask;
@@ -122,15 +122,15 @@ namespace Example
 
 			var bagGo = Obj("IceBag", 8.5f, -3f, 0);
 			bagGo.AddComponent<MeshRenderer>();
-			Parts.Source(bagGo);
+			Art.Source(bagGo);
 			var bag = Parts.DragDrop(bagGo, "IceBag");
 			bag.InTransform = Obj("IceBagIn", 4.5f, -3f, 0).transform;
 			bag.OutTransform = Obj("IceBagOut", 8.5f, 4f, 0).transform;
 			bag.MoveToTransform = Obj("IceBagGoal", 0.5f, 2.6f, 0).transform;
 
 			var bandAidGo = Obj("BandAid", 0.5f, 2.4f, 0);
-			Parts.Source(bandAidGo);
-			var scrub = Parts.Source(Obj("BandAidScrub", 0, 0, 0, bandAidGo.transform), Art.Sound("BandAidScrub", 1f));
+			Art.Source(bandAidGo);
+			var scrub = Art.Source(Obj("BandAidScrub", 0, 0, 0, bandAidGo.transform), Art.Sound("BandAidScrub", 1f));
 			scrub.loop = true;
 			scrub.playOnAwake = true;
 			scrub.volume = 0;
@@ -148,7 +148,7 @@ namespace Example
 			bandAidGo.SetActive(false);
 
 			var go = Obj("Heal_Kanarie", 0, 0, 0);
-			Parts.Source(go, Art.Sound("KanarieChirp", 1f));
+			Art.Source(go, Art.Sound("KanarieChirp", 1f));
 			var kanarie = go.AddComponent<Heal_Kanarie>();
 			kanarie.IceBag = bag;
 			kanarie.BandAid = bandAid;
@@ -176,7 +176,7 @@ namespace Example
 				var spotGo = Obj("FrogSpot" + i, -3f + 3f * i, -1f, 1);
 				spotGo.AddComponent<MeshRenderer>();
 				Parts.Anim(spotGo, Art.Clip("SpotFade", 0.5f));
-				Parts.Source(spotGo, Art.Sound("SpotGone", 0.3f));
+				Art.Source(spotGo, Art.Sound("SpotGone", 0.3f));
 				var spot = spotGo.AddComponent<FrogSpot>();
 				spot.POWERRR = 300f;
 				spot.radius = 1f;
@@ -184,8 +184,8 @@ namespace Example
 
 			var creamGo = Obj("FrogCream", 0, 0, 0, prefabs);
 			creamGo.AddComponent<MeshRenderer>();
-			var main = Parts.Source(creamGo);
-			var brush = Parts.Source(Obj("CreamBrush", 0, 0, 0, creamGo.transform), Art.Sound("CreamBrush", 1f));
+			var main = Art.Source(creamGo);
+			var brush = Art.Source(Obj("CreamBrush", 0, 0, 0, creamGo.transform), Art.Sound("CreamBrush", 1f));
 			brush.loop = true;
 			brush.volume = 0;
 			Obj("CreamParticles", 0, 0, -0.5f, creamGo.transform).AddComponent<ParticleSystem>().emissionRate = 20f;
@@ -202,7 +202,7 @@ namespace Example
 			tubeGo.AddComponent<MeshRenderer>();
 			Parts.Anim(tubeGo, Art.Clip("TubeSqueeze", 0.5f));
 			tubeGo.AddComponent<BoxCollider2D>().size = new Vector2(2f, 1f);
-			Parts.Source(tubeGo);
+			Art.Source(tubeGo);
 			var tube = tubeGo.AddComponent<CreamTube>();
 			tube.OutTransform = Obj("TubeOut", 9f, 3f, 0).transform;
 			tube.InAudioClip = Art.Sound("TubeIn");
@@ -224,7 +224,7 @@ namespace Example
 				Art.Frames("HappyToAnnoyed", 4), Art.Frames("VeryHappy", 8));
 
 			var go = Obj("Heal_Grodilainen", 0, 0, 0);
-			Parts.Source(go);
+			Art.Source(go);
 			var frog = go.AddComponent<Heal_Grodilainen>();
 			frog.mouthAnim = mouthAnim;
 			frog.stomachAnim = stomach.animation;
@@ -259,7 +259,7 @@ namespace Example
 			var ufo = Art.Sprite(Obj("Ufo", -4.5f, 3.5f, 2), Art.Frames("Ufo", 18));
 
 			var go = Obj("Heal_Kanin", 0, 0, 0);
-			Parts.Source(go);
+			Art.Source(go);
 			var kanin = go.AddComponent<Heal_Kanin>();
 			kanin.MouthAnim = mouth;
 			kanin.LeftEyeAnim = leftEye;
@@ -301,8 +301,8 @@ namespace Example
 			}
 
 			var bandageGo = Obj("Bandage", 1.5f, 1f, 0);
-			Parts.Source(bandageGo);
-			var scrub = Parts.Source(Obj("BandageScrub", 0, 0, 0, bandageGo.transform), Art.Sound("BandageScrub", 1f));
+			Art.Source(bandageGo);
+			var scrub = Art.Source(Obj("BandageScrub", 0, 0, 0, bandageGo.transform), Art.Sound("BandageScrub", 1f));
 			scrub.loop = true;
 			scrub.playOnAwake = true;
 			scrub.volume = 0;
@@ -330,7 +330,7 @@ namespace Example
 			bandageGo.SetActive(false);
 
 			var go = Obj("Heal_Duva", 0, 0, 0);
-			Parts.Source(go);
+			Art.Source(go);
 			var duva = go.AddComponent<Heal_Duva>();
 			duva.crackBones = Art.Sound("CrackBones", 0.5f);
 			duva.wingMove = Art.Sound("WingMove", 0.5f);
@@ -370,7 +370,7 @@ namespace Example
 			DripFlask("Flask", -8.5f, 3.5f, -5f, Drop(prefabs));
 
 			var go = Obj("Heal_Spider", 0, 0, 0);
-			Parts.Source(go, Art.Sound("SpiderHappy", 1f));
+			Art.Source(go, Art.Sound("SpiderHappy", 1f));
 			go.AddComponent<Heal_Spider>();
 		}
 
@@ -387,8 +387,8 @@ namespace Example
 			flask.OutTransform = Obj(name + "Out", inX, 7f, 0).transform;
 			flask.spawnDropsTransform = Obj(name + "Spout", 0, -0.8f, 0, go.transform).transform;
 			flask.DropPrefab = drop;
-			flask.MainAudioSource = Parts.Source(go);
-			flask.DripAudioSource = Parts.Source(Obj(name + "Drip", 0, 0, 0, go.transform), Art.Sound("Drip", 0.2f));
+			flask.MainAudioSource = Art.Source(go);
+			flask.DripAudioSource = Art.Source(Obj(name + "Drip", 0, 0, 0, go.transform), Art.Sound("Drip", 0.2f));
 			flask.InAudioClip = Art.Sound("FlaskIn");
 			flask.PickAudioClips = new[] { Art.Sound("FlaskPick", 0.3f) };
 			flask.CorrectAudioClip = Art.Sound("FlaskCorrect");
@@ -405,7 +405,7 @@ namespace Example
 			go.AddComponent<CircleCollider2D>().radius = 0.15f;
 			var look = Obj("DropLook", 0, 0, 0, go.transform);
 			Art.Sprite(look, Art.Frames("Drop", 2, 12f, true), Art.Frames("Splat", 6));
-			Parts.Source(look, Art.Sound("Splat1", 0.3f));
+			Art.Source(look, Art.Sound("Splat1", 0.3f));
 			var drop = go.AddComponent<Drop>();
 			drop.dropSounds = new[] { Art.Sound("Splat1", 0.3f), Art.Sound("Splat2", 0.3f) };
 			drop.lastDropSound = Art.Sound("SplatLast", 0.5f);
@@ -427,7 +427,7 @@ namespace Example
 			dog.AddComponent<JunkBetweenTeeth>();
 
 			var bugGo = Obj("Bug", 0, 0, 0, prefabs);
-			Parts.Source(bugGo);
+			Art.Source(bugGo);
 			Art.Sprite(Obj("BugLook", 0, 0, 0, bugGo.transform), Art.Frames("Idle", 4, 12f, true), Art.Frames("Walk", 4, 12f, true),
 				Art.Frames("Jump", 6), Art.Frames("Struggle", 4, 12f, true));
 			var bug = bugGo.AddComponent<Bug>();
@@ -439,16 +439,16 @@ namespace Example
 			var foot = Look("Foot", 0, 0, 1, prefabs);
 			foot.transform.position = new Vector3(4.5f, 2.5f, 1f);
 			Parts.Anim(foot, Art.Clip("hundFootScratch", 2f,
-				Parts.Event(0.2f, "BugsLaugh"), Parts.Event(0.5f, "Scratch"), Parts.Event(1.0f, "SpawnBugs"), Parts.Event(1.4f, "Scratch")));
-			Parts.Source(foot, Art.Sound("Scratch", 0.4f));
+				Art.Event(0.2f, "BugsLaugh"), Art.Event(0.5f, "Scratch"), Art.Event(1.0f, "SpawnBugs"), Art.Event(1.4f, "Scratch")));
+			Art.Source(foot, Art.Sound("Scratch", 0.4f));
 			var footEvents = foot.AddComponent<FootAnimEvents>();
 			footEvents.SpawnBugsPos = Obj("FootSpawn", -0.5f, -1f, -1f, foot.transform).transform;
 
 			var jar = Obj("Burken", 0, 0, 2, GuiRoot());
 			jar.AddComponent<MeshRenderer>();
 			jar.AddComponent<BoxCollider>().size = new Vector3(2.4f, 2.4f, 1f);
-			Parts.Source(jar);
-			Parts.Anim(jar, Art.Clip("hundBucketOpen", 0.5f, Parts.Event(0.02f, "OpenSound")), Art.Clip("hundBucketShake", 0.5f),
+			Art.Source(jar);
+			Parts.Anim(jar, Art.Clip("hundBucketOpen", 0.5f, Art.Event(0.02f, "OpenSound")), Art.Clip("hundBucketShake", 0.5f),
 				Art.Clip("hundBucketFinish", 1f));
 			var sticker = Look("Sticker", 0, 0, -0.1f, jar.transform);
 			Parts.Anim(sticker, Art.Clip("StickerOn", 1f)).playAutomatically = true;
@@ -463,7 +463,7 @@ namespace Example
 			burken.OpenClip = Art.Sound("JarOpen", 0.4f);
 
 			var go = Obj("Heal_Dog", 0, 0, 0);
-			Parts.Source(go);
+			Art.Source(go);
 			var heal = go.AddComponent<Heal_Dog>();
 			heal.BugPrefabs = new[] { bugGo };
 			heal.MaxBugsPerScratch = 2;
@@ -498,7 +498,7 @@ namespace Example
 			turtleGo.AddComponent<BoxCollider>().size = new Vector3(3f, 1.6f, 1f);
 			var body = turtleGo.AddComponent<Rigidbody>();
 			body.drag = 1f;
-			Parts.Source(turtleGo);
+			Art.Source(turtleGo);
 			var shell = Look("Shell", 0, 0.2f, -0.1f, turtleGo.transform);
 			Parts.Anim(shell, Art.Clip("Bounche", 0.6f), Art.Clip("ShellTurn", 1f));
 			Art.Sprite(Obj("TurtleFace", 1.6f, 0.1f, -0.2f, turtleGo.transform), Art.Frames("Idle0", 8), Art.Frames("Idle1", 8),
@@ -509,7 +509,7 @@ namespace Example
 			heal.DoneClip = Art.Sound("TurtleDone", 1f);
 			heal.JumpClip = Art.Sound("TurtleJump", 0.5f);
 			heal.FailClip = new[] { Art.Sound("TurtleFail", 0.6f) };
-			heal.OtherAudio = Parts.Source(Obj("TurtleOther", 0, 0, 0, turtleGo.transform));
+			heal.OtherAudio = Art.Source(Obj("TurtleOther", 0, 0, 0, turtleGo.transform));
 			heal.angSpeedThreshold = 4f;
 			heal.linearSpeedThreshold = 9f;
 			heal.speedTForFailSound = 4f;
@@ -529,7 +529,7 @@ namespace Example
 				joint.spring = 40f;
 				joint.damper = 4f;
 				grabGo.GetComponent<Rigidbody>().isKinematic = true;
-				Parts.Source(grabGo);
+				Art.Source(grabGo);
 				var grab = grabGo.AddComponent<GrabJoint>();
 				grab.grabPos = grabPos.transform;
 				grab.turtle = body;
@@ -554,29 +554,12 @@ namespace Example
 	/// <summary>Small parts the first eight minigames share.</summary>
 	static class Parts
 	{
-		/// <summary>An AudioSource that stays quiet until a script plays it.</summary>
-		public static AudioSource Source(GameObject go, AudioClip clip = null)
-		{
-			var s = go.AddComponent<AudioSource>();
-			s.playOnAwake = false;
-			s.clip = clip;
-			return s;
-		}
-
 		/// <summary>Art.Anim that does not start its default clip by itself (the scripts start them).</summary>
 		public static Animation Anim(GameObject go, params AnimationClip[] clips)
 		{
 			var anim = Art.Anim(go, clips);
 			anim.playAutomatically = false;
 			return anim;
-		}
-
-		public static AnimationEvent Event(float time, string function)
-		{
-			var e = new AnimationEvent();
-			e.time = time;
-			e.functionName = function;
-			return e;
 		}
 
 		/// <summary>A blank quad mesh with vertex colours.</summary>
@@ -609,7 +592,7 @@ namespace Example
 		{
 			var go = Scenes.Obj(name, x, -6.5f, 0);
 			go.AddComponent<MeshRenderer>();
-			Source(go);
+			Art.Source(go);
 			var bone = go.AddComponent<global::Bone>();
 			bone.MoveToTransform = place;
 			bone.InTransform = Scenes.Obj(name + "In", x, y, 0).transform;

@@ -43,7 +43,7 @@ namespace Example
 			tip.AddComponent<MeshRenderer>();
 
 			var heal = Obj("Heal_Undulat", 0, 0, 0);
-			heal.AddComponent<AudioSource>().playOnAwake = false;
+			Art.Source(heal);
 			var undulat = heal.AddComponent<Heal_Undulat>();
 			undulat.TuggummiObj = gum;
 			undulat.BirdTransform = bird.transform;
@@ -80,8 +80,7 @@ namespace Example
 			var knot = Obj("Knot", 0, 0, -0.2f, worm.transform);
 			var fullbody = Obj("WormFullBody", 0, 0, -0.3f, worm.transform);
 			var eyes = Obj("WormEyes", 0, 3.3f, -0.2f, worm.transform);
-			var ouch = Obj("Ouch", 0, 0, 0, worm.transform).AddComponent<AudioSource>();
-			ouch.playOnAwake = false;
+			var ouch = Art.Source(Obj("Ouch", 0, 0, 0, worm.transform));
 
 			var heal = Obj("Heal_Worm", 0, 0, 0);
 			var healWorm = heal.AddComponent<Heal_Worm>();
@@ -147,9 +146,7 @@ namespace Example
 			blocker.AddComponent<PushAway2D>();
 
 			var heal = Obj("Heal_Leguan", 0, 0, 0);
-			var source = heal.AddComponent<AudioSource>();
-			source.playOnAwake = false;
-			source.clip = Art.Sound("LeguanSmile", 1f);
+			Art.Source(heal, Art.Sound("LeguanSmile", 1f));
 			heal.AddComponent<Heal_Leguan>().FaceAnim = faceAnim;
 
 			var picks = BSounds("FlyPick", 2, 0.3f);
@@ -159,7 +156,7 @@ namespace Example
 			for (int i = 0; i < spots.Length; i++)
 			{
 				var fly = Obj("Fly" + (i + 1), spots[i].x, spots[i].y, 0);
-				fly.AddComponent<AudioSource>().playOnAwake = false;
+				Art.Source(fly);
 				var rb = fly.AddComponent<Rigidbody2D>();
 				rb.gravityScale = 0;
 				rb.angularDrag = 20f;
@@ -213,7 +210,7 @@ namespace Example
 			var brushIn = Obj("ToothBrushIn", 0, -2f, 0, brush.transform);
 			brushIn.AddComponent<MeshRenderer>();
 			var brushInTarget = Obj("ToothBrushInTarget", 1f, -1.5f, -2.5f);
-			brush.AddComponent<AudioSource>().playOnAwake = false;
+			Art.Source(brush);
 			var scrub = brush.AddComponent<ScrubObject_SpriteAnim>();
 			scrub.InTransform = brushInTarget.transform;
 			scrub.InObject = brushIn.transform;
@@ -224,10 +221,7 @@ namespace Example
 			scrub.CancelAudioClip = Art.Sound("BrushCancel", 0.3f);
 
 			// The controller sits on the main camera (it turns touches into world points with its own camera).
-			var brushing = cam.gameObject.AddComponent<AudioSource>();
-			brushing.playOnAwake = false;
-			brushing.loop = true;
-			brushing.clip = Art.Sound("Brushing", 1f);
+			Art.Source(cam.gameObject, Art.Sound("Brushing", 1f)).loop = true;
 			var marsvin = cam.gameObject.AddComponent<Heal_Marsvin>();
 			marsvin.EyesTransform = eyes.transform;
 			marsvin.CheekLeft = cheekLeft.transform;
@@ -249,7 +243,7 @@ namespace Example
 			Art.Sprite(Obj("ToothPasteAnim", 0, 0.5f, -0.1f, tube.transform), Art.Frames("Toothpaste", 10));
 			tube.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 1f);
 			var squeeze = Art.Sound("Squeeze", 0.5f);
-			tube.AddComponent<AudioSource>().playOnAwake = false;
+			Art.Source(tube);
 			tube.audio.clip = squeeze;
 			var button = tube.AddComponent<ToothPasteButton>();
 			button.TouchSound = squeeze;
@@ -286,7 +280,7 @@ namespace Example
 			ostAnim.playAutomatically = false;
 
 			var heal = Obj("Heal_Mus", 0, 1.2f, 0);
-			heal.AddComponent<AudioSource>().playOnAwake = false;
+			Art.Source(heal);
 			var healMus = heal.AddComponent<Heal_Mus>();
 			healMus.missPS = BParticles("MissSplash", 0, 0, -1f, null);
 			healMus.ostAnim = ostAnim;
@@ -354,13 +348,11 @@ namespace Example
 			pushRing.isTrigger = true;
 			push.AddComponent<PushAway2D>();
 
-			var crash = Obj("EggCrash", 0, -1f, 0).AddComponent<AudioSource>();
-			crash.playOnAwake = false;
 			var crashClip = Art.Sound("EggCrash", 1f);
-			crash.clip = crashClip;
+			var crash = Art.Source(Obj("EggCrash", 0, -1f, 0), crashClip);
 
 			var heal = Obj("Heal_Snakey", 0, 0, 0);
-			heal.AddComponent<AudioSource>().playOnAwake = false;
+			Art.Source(heal);
 			var snakey = heal.AddComponent<Heal_Snakey>();
 			snakey.LeftWall = leftWall;
 			snakey.RightWall = rightWall;
@@ -404,7 +396,7 @@ namespace Example
 			for (int i = 0; i < spots.Length; i++)
 			{
 				var worm = Obj("Snailworm" + (i + 1), spots[i].x, spots[i].y, 0);
-				worm.AddComponent<AudioSource>().playOnAwake = false;
+				Art.Source(worm);
 				worm.AddComponent<Rigidbody2D>().gravityScale = 0;
 				worm.AddComponent<CircleCollider2D>().radius = 0.4f;
 				Art.Sprite(Obj("SnailwormSprite", 0, 0, -0.1f, worm.transform),
