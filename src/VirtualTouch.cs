@@ -34,28 +34,8 @@ public class VirtualTouch : MonoBehaviour
 	//the touches held, one per finger down; set to null to drop them all
 	public static List<VTouch> VTouches;
 	
-	//only one component feeds the touches, even while a duplicate controller waits to be destroyed
-	private static VirtualTouch activeFeeder;
-	
-	void OnDisable()
-	{
-		if(activeFeeder == this)
-		{
-			activeFeeder = null;
-		}
-	}
-	
 	void Update()
 	{
-		if(activeFeeder == null)
-		{
-			activeFeeder = this;
-		}
-		else if(activeFeeder != this)
-		{
-			return;
-		}
-		
 		if(VTouches == null)
 		{
 			VTouches = new List<VTouch>();
@@ -87,11 +67,6 @@ public class VirtualTouch : MonoBehaviour
 				vTouch.testDepth = float.MaxValue;
 				vTouch.testDistSqr = float.MaxValue;
 				vTouch.testHeight = float.MaxValue;
-				
-				if(VTouches == null)
-				{
-					VTouches = new List<VTouch>();
-				}
 				VTouches.Add(vTouch);
 				
 				if(VTDepthTestCallback != null)
