@@ -53,8 +53,6 @@ public class Food_oldstyle : Touchable_Abstract
 		float testScreenDist = Camera.main.WorldToScreenPoint(testWorldLoc + Vector3.right * rangeToHitFood).x;
 		TestDistSqr = testScreenDist * testScreenDist;
 		
-		MySpriteAnim = GetComponentInChildren<SpriteAnimsHelper>();
-		
 		if (MySpriteAnim)
 			MaxPieces = Pieces = MySpriteAnim.GetLengthFrames();
 			
