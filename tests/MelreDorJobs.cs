@@ -85,6 +85,8 @@ namespace Tests
 				+ "{\"key\":\"hide_for_parents\",\"type\":\"toggle\",\"value\":false},"
 				+ "{\"key\":\"hide_promo\",\"type\":\"toggle\",\"value\":false}])"));
 
+			Player.Send("MelreDor", "OnWebViewCustomLink", "telvelix://dog");
+			Assert.False(SawStart("error"));
 			string link = null;
 			Controller.Instance.OnWebNavigation += url => link = url;
 			Player.Send("MelreDor", "OnWebViewCustomLink", "telvelix://cat");

@@ -834,8 +834,10 @@ namespace MelreDor
 		public void OnWebViewCustomLink(string url)
 		{
 			DebugUtil.Log( "MelreDor.Controller -> OnWebViewCustomLink: " + url);
-			// Invoke throws NullReferenceException when OnWebNavigation has no subscriber.
-			OnWebNavigation.Invoke(url);
+			if ( OnWebNavigation != null )
+			{
+				OnWebNavigation(url);
+			}
 		}
 
 		public void ShowParentalLock( Action successAction, Action canceledOrFailedAction )
