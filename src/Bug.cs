@@ -153,9 +153,10 @@ public class Bug : Touchable_Abstract
 		}
 		
 		// Both movement coroutines must stop or they would keep overwriting the position while it
-		// is held.
+		// is held, and a jump's idle timer would replace the struggle.
 		StopCoroutine("JumpToNewPos");
 		StopCoroutine("RunToNewPos");
+		StopCoroutine("GoIdle");
 		
 		MyAnim.Play("Struggle");
 		
@@ -266,6 +267,7 @@ public class Bug : Touchable_Abstract
 		
 		Heal_Dog.BugDone();
 		
+		Destroy(holder.gameObject);
 		Destroy(gameObject);
 	}
 
@@ -352,7 +354,7 @@ public class Bug : Touchable_Abstract
 		MyAnim.Play ("Jump");
 		
 		float animLength = MyAnim.GetLengthSeconds();
-		StartCoroutine(GoIdle(animLength));
+		StartCoroutine("GoIdle", animLength);
 		
 		if (curJumpStyle == JumpStyle.Normal)
 		{

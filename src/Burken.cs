@@ -53,13 +53,13 @@ public class Burken : GUI_Element
 	{
 		StartCoroutine(Sticker());
 		// Waits for the finish animation, the sticker animation and one extra second.
-		yield return new WaitForSeconds(animation.clip.length+StickerAnim.clip.length+1);
+		yield return new WaitForSeconds(animation[FinishAnimName].length+StickerAnim.clip.length+1);
 	}
 	
 	private IEnumerator Sticker()
 	{
 		animation.Play(FinishAnimName);
-		yield return new WaitForSeconds(animation.clip.length);
+		yield return new WaitForSeconds(animation[FinishAnimName].length);
 		
 		StickerAnim.gameObject.SetActive(true);
 	}

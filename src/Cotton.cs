@@ -571,8 +571,8 @@ public class Cotton : Touchable_Abstract
 			MyAudio.loop = false;
 			// Play this audio after delay.
 			MyAudio.PlayDelayed(0.2f);
-			// Set the brush audio.
-			StartCoroutine(SetBrushSound(0));
+			// Set the brush audio once the delayed finish clip has played.
+			StartCoroutine(SetBrushSound(0.2f));
 		}
 		
 		// If the Out transform is set.

@@ -253,6 +253,12 @@ public class DragDropObject : Touchable_Abstract
 		
 		MoveObj(touch);
 		
+		// A snap in that last move has already sent the piece to its goal.
+		if(busy == true)
+		{
+			return;	
+		}
+		
 		bool hitTarget = false;
 		
 		// With a drop surface the piece counts as placed when it lands anywhere inside that box;

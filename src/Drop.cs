@@ -71,8 +71,13 @@ public class Drop : MonoBehaviour
 			dropAnimTransform.audio.Play();
 		}
 		
-		// The splat object lives for the longer of its sound and animation.
-		Destroy(dropAnimTransform.gameObject,Mathf.Max(dropAnimTransform.audio.clip.length,dropAnim.GetLengthSeconds()));
+		// The splat object lives for the longer of its sound, when it has one, and animation.
+		float soundLength = 0f;
+		if(dropAnimTransform.audio && dropAnimTransform.audio.clip)
+		{
+			soundLength = dropAnimTransform.audio.clip.length;
+		}
+		Destroy(dropAnimTransform.gameObject,Mathf.Max(soundLength,dropAnim.GetLengthSeconds()));
 		Destroy(gameObject);
 	}
 }

@@ -31,7 +31,7 @@ public class Eye : MonoBehaviour {
 	void Start () {
 		MyMR = GetComponentInChildren<MeshRenderer>();
 		MeshFilter mf = MyMR.GetComponent<MeshFilter>();
-		MyMesh = mf.sharedMesh;
+		MyMesh = mf.mesh;
 		
 		Color[] vertColors = MyMesh.colors;
 		for(int i = 0; i < MyMesh.vertexCount; ++i)

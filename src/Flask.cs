@@ -130,7 +130,7 @@ public class Flask : Touchable_Abstract {
 		// x offset of the screen's bottom-left corner. For example, a corner at x=-4 gives 16, so
 		// a squared distance of 4 gives 0.25 and a 75% tilt.
 		saveRotAnimPos=Mathf.Clamp01(_distSqr/_f);
-		if (saveRotAnimPos<1.0f&&!turnAnim) {
+		if (saveRotAnimPos<1.0f&&!turnAnim&&LiquidSpriteAnim!=null) {
 			LiquidSpriteAnim.SetAnimation("Turn",false);
 			turnAnim=true;
 		}
@@ -241,9 +241,11 @@ public class Flask : Touchable_Abstract {
 		if (MyMF && CorrectMesh!=null) {
 			MyMF.mesh=CorrectMesh;
 		}
-		// Waits for the rest of the drop animation, so the wound hides as the drop lands. This
-		// needs DropSpriteAnim to be set.
-		yield return new WaitForSeconds(DropSpriteAnim.GetLengthSeconds()-0.15f);
+		// Waits for the rest of the drop animation, when there is one, so the wound hides as the
+		// drop lands.
+		if (DropSpriteAnim!=null) {
+			yield return new WaitForSeconds(DropSpriteAnim.GetLengthSeconds()-0.15f);
+		}
 		if (wound) {
 			wound.SetActive(false);
 		}
@@ -260,7 +262,7 @@ public class Flask : Touchable_Abstract {
 		float _ct=0.0f;
 		float _percent=0.0f;
 
-		if (!turnAnim) {
+		if (!turnAnim&&LiquidSpriteAnim!=null) {
 			LiquidSpriteAnim.SetAnimation("Turn",false);
 		}
 		
@@ -274,7 +276,7 @@ public class Flask : Touchable_Abstract {
 			// Keeps the pour frame from going backwards. It starts at the tilt already reached
 			// while dragging, not at zero.
 			_percent=Mathf.Max(1.0f-saveRotAnimPos,_percent);
-			LiquidSpriteAnim.ShowFramePercent(_percent);
+			if (LiquidSpriteAnim!=null) LiquidSpriteAnim.ShowFramePercent(_percent);
 			yield return null;
 		}
 

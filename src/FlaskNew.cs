@@ -126,6 +126,7 @@ public class FlaskNew : Touchable_Abstract {
 		hasBeenPicked = true;
 
 		// Called twice, because of "IN-position handling"
+		StopCoroutine("StartDelay");
 		StopCoroutine("ObjIn");
 		
 		// We are picked now!
@@ -258,6 +259,8 @@ public class FlaskNew : Touchable_Abstract {
 		}
 		// Honours a FinishThis call that came in while the flask was held and so returned early.
 		if (isFinished) FinishThis();
+		// A finishing flask keeps its finish sound and look.
+		if (busy) return;
 		
 		// Reset Flask-Mesh
 		if (MyMF && StartMesh != null) {
@@ -393,6 +396,7 @@ public class FlaskNew : Touchable_Abstract {
 		// With no exit transform the flask is destroyed at once, but the spider or callback still
 		// gets outTime as the wait.
 		if (OutTransform == null) {
+			busy = true;
 			if (mySpider) {
 				mySpider.Finish(outTime);
 			}

@@ -170,13 +170,11 @@ public class Food : Touchable_Abstract
 	}
 
 	private void ActivateNewCollider() {
-			// MyColliderCache is looped over here before the null check below, so the cache has to
-			// be assigned or this throws.
-			foreach(GameObject g in MyColliderCache) {
-				g.SetActive(false);
-			}
-			
 			if(MyColliderCache != null) {
+				foreach(GameObject g in MyColliderCache) {
+					g.SetActive(false);
+				}
+				
 				// the collider with the PieceIndex = 0 is the *highest* eating index
 				// the collider with the PieceIndex = Length - 1 is the *lowest* eating index
 				int PieceIndex = Mathf.Min(MyColliderCache.Length - 1, MaxPieces - Pieces);
@@ -331,6 +329,10 @@ public class Food : Touchable_Abstract
 			// after the food object is destroyed.
 			myPS.transform.parent = null;
 			GameObject.Destroy(myPS.gameObject, myPS.duration);
+		}
+		
+		if(springT != null) {
+			GameObject.Destroy(springT.gameObject);
 		}
 		
 		GameObject.Destroy(gameObject);

@@ -89,10 +89,17 @@ public class FrogCream : Touchable_Abstract {
 		
 		MaxPower = Power;
 			
-		// Spot count is fixed here; amountOfSpots then only goes down as ModPower reports a spot
-		// finished.
+		// Spot count is fixed here, without spots already finished; amountOfSpots then only goes
+		// down as ModPower reports a spot finished.
 		Spots = FindObjectsOfType(typeof(FrogSpot)) as FrogSpot[];
-		amountOfSpots = Spots.Length;
+		amountOfSpots = 0;
+		foreach(FrogSpot fs in Spots)
+		{
+			if(fs.busy == false)
+			{
+				amountOfSpots++;
+			}
+		}
 	}
 	
 	void MoveIt(VTouch touch)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Base for tappable buttons: plays appear, press, release and cancel clips and sounds, and leaves
@@ -50,11 +51,16 @@ public abstract class GUI_Button_Abstract : GUI_Element
 		MyAnimationComponent.playAutomatically = false;
 		
 		//strip old animation
+		List<AnimationClip> oldClips = new List<AnimationClip>();
 		foreach(AnimationState searchClip in MyAnimationComponent)
+		{
+			oldClips.Add(searchClip.clip);
+		}
+		foreach(AnimationClip oldClip in oldClips)
 		{
 			// Clears any clips already on the component so only the assigned clips are played,
 			// each under its own clip name.
-			MyAnimationComponent.RemoveClip(searchClip.clip);
+			MyAnimationComponent.RemoveClip(oldClip);
 		}
 		
 		if(ButtonAppearClip != null)
@@ -119,8 +125,10 @@ public abstract class GUI_Button_Abstract : GUI_Element
 	protected override void OnDisable()
 	{
 		base.OnDisable();
-		// Stops any pending deferred report so the coroutine does not finish after disable.
+		// Stops any pending deferred report so the coroutine does not finish after disable, and
+		// frees the button for touches once it is enabled again.
 		StopCoroutine("DeferredNotify");
+		busy = false;
 	}
 	
 	public void RestoreButtonAnimState()

@@ -251,7 +251,8 @@ public class GUI_Controller : MonoBehaviour
 		}
 		else
 		{
-			if(!music_enabled) return;
+			// The snore, let through with the music off, is faded out all the same.
+			if(Music_SoundSource.clip != Snore && !music_enabled) return;
 			// Fades out only when leaving a minigame for the character select, when the current
 			// level index is 3, or when forced; other switches keep the music playing.
 			if((newScene == "_CharacterSelect" && Game_Controller.curLevelIndex > 3) || Game_Controller.curLevelIndex == 3 || forceMusicFade)

@@ -88,7 +88,8 @@ IEnumerator Start() {
 	// Play voice.
 	BugsLaugh();
 
-	// Spawn two bugs.
+	// Spawn two bugs; the wave is held open until both spawns are out.
+	currentBugs++;
 	for (int i = 0; i < 2; i++) {
 
 		int spawnpickX = Random.Range(ScreenHairSizeX, Screen.width - ScreenHairSizeX);
@@ -109,6 +110,7 @@ IEnumerator Start() {
 
 		yield return new WaitForSeconds(0.75f);
 	}
+	BugDone();
 
 	// Animate Burk to help.
 	Burken.BurkAnim.Play();
@@ -150,9 +152,9 @@ void SpawnSomeHairs() {
 			spawnpickX = Random.Range(ScreenHairSizeX, Screen.width - ScreenHairSizeX);
 			spawnpickY = Random.Range((int)Burken.BurkOnScreenSize.y + ScreenHairSizeY - ScreenHairSizeY, Screen.height - ScreenHairSizeY - ScreenHairSizeY);
 
-			// Squared so it compares with sqrMagnitude; hairs need to be 30% of screen width
+			// Squared so it compares with sqrMagnitude; hairs need to be 3% of screen width
 			// apart.
-			float padding = Screen.width * 0.3f;
+			float padding = Screen.width * 0.03f;
 
 			padding = padding * padding;
 

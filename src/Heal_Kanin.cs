@@ -39,6 +39,7 @@ public class Heal_Kanin : MonoBehaviour {
 		// Each correct patch lowers the count; at zero or below the finish sequence runs.
 		patchesAmount--;
 		StopCoroutine("Idle");
+		StopCoroutine("Happy");
 		StartCoroutine("Happy",waitTime);
 		animal.animation.CrossFade("kaninMinigameInteract", 0.2f);
 		// CompleteOthers lets the interact animation finish before the idle animation resumes.

@@ -56,9 +56,9 @@ public class Heal_Undulat : Touchable_Abstract {
 		
 		TestPos = Camera.main.WorldToScreenPoint(TuggummiGrabSpot.position);
 		
-		// 21% of screen height turned into a world y value; it serves as the pull length needed to
-		// count as a success.
-		distToPull = Camera.main.ScreenToWorldPoint(Vector3.up * (float)Screen.height*0.21f).y;
+		// 21% of screen height turned into a world length from the bottom edge; it serves as the
+		// pull length needed to count as a success.
+		distToPull = Camera.main.ScreenToWorldPoint(Vector3.up * (float)Screen.height*0.21f).y - Camera.main.ScreenToWorldPoint(Vector3.zero).y;
 		
 		TuggummiSpetsLocalStartPos = TuggummiSpetsJoint.localPosition;
 		

@@ -142,7 +142,7 @@ public class Heal_Worm : Touchable_Abstract {
 		if(wormBusy) {
 			return;
 		}
-		fingerStartHeight = fingerCurHeight = touch.position.y;
+		fingerStartHeight = fingerCurHeight = fingerPrevHeight = touch.position.y;
 		grabbed = true;
 		pushingReversed = false;
 		StopBasicAnim();
@@ -157,8 +157,8 @@ public class Heal_Worm : Touchable_Abstract {
 		}
 		fingerCurHeight = touch.position.y;
 		if(Time.time >= stretchAudioTime) {
-			// Uses the previous move's height; on the first move after a grab it still holds the
-			// last gesture's value.
+			// Uses the previous move's height; on the first move after a grab it is the grab's
+			// height.
 			float pitch = Mathf.Abs(fingerPrevHeight-fingerCurHeight)*0.1f;
 			// A 10 pixel jump gives pitch 1; slow drags stay at 0.5 and fast ones cap at 1.75.
 			pitch = Mathf.Clamp(pitch, 0.5f, 1.75f);

@@ -29,7 +29,7 @@ public class ScrubObject_SpriteAnim : ScrubObject {
         int intFrame = (int)currentFrame;
         if(intFrame >= frames){
             // The last frame is set before reporting done, so the sprite ends on its final pose.
-            MySpriteAnim.SetFrame(startFrame + frames);
+            MySpriteAnim.SetFrame(startFrame + frames - 1);
             wentAllTheWay = true;
             return true;
         } else {

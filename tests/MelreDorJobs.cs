@@ -105,6 +105,14 @@ namespace Tests
 			Controller.Instance.ShowParentalLock(() => ran += "pass ", () => ran += "fail ");
 			ThreeFingers();
 			Assert.Equal("fail pass ", ran);
+
+			// Shown without promo: the video's end brings back settings and parents, not promo.
+			Controller.Instance.ShowGUI(false, true);
+			Player.Send("MelreDor", "InvokeOnVideoWillAppear");
+			Reports.Clear();
+			Player.Send("MelreDor", "InvokeOnVideoDidDisappear", "done");
+			Assert.True(SawStart(Act + "showTile(settings,") && SawStart(Act + "showTile(parents,"));
+			Assert.False(SawStart(Act + "showTile(promo,"));
 		}
 	}
 

@@ -44,6 +44,8 @@ namespace Tests
 			for (int i = 0; i < 3; i++)
 				Assert.Null(GameObject.Find("Dirt" + i));   // wiped clean and gone
 			Player.Wait(4f);
+			var drop = GameObject.Find("Flask").GetComponent<FlaskNew>().DropPrefab;
+			Object.DestroyImmediate(drop.GetComponentsInChildren<AudioSource>(true)[0]);   // drops that splat without a sound
 			var flask = Player.Where("Flask");
 			var wound = Player.Where("Wound");
 			Player.Down(0, flask.x, flask.y);
@@ -51,6 +53,7 @@ namespace Tests
 			Player.Wait(2.5f);
 			Player.Up(0);
 			Assert.Equal(4, GameObject.Find("Wound").GetComponent<SpriteAnimsHelper>().GetCurrentFrame());   // healed: last frame
+			Assert.False(SawStart("error"));
 			Player.Wait(2.5f);
 			DragTo("Patch", wound);
 			EndsInFeeding(5f);
@@ -61,9 +64,17 @@ namespace Tests
 		{
 			Player.Load("Heal_Kanarie");
 			Player.Wait(1.6f);
-			DragTo("IceBag", Player.Where("IceBagGoal"));
+			var bag = GameObject.Find("IceBag").GetComponent<DragDropObject>();
+			bag.shouldSnap = true;
+			bag.followSpeed = 50f;   // right under the finger each frame
+			var at = Player.Where("IceBag");
+			var goal = Player.Where("IceBagGoal");
+			Player.Down(0, at.x, at.y);
+			Host.TouchMove(0, goal.x, goal.y);   // the last move comes with the release: it snaps there
+			Player.Up(0);
 			Player.Wait(6f);
-			Assert.True(Saw("anim Bula BulaShrink"));
+			Assert.Equal(1, Count("sound IceBagCorrect"));
+			Assert.Equal(1, Count("anim Bula BulaShrink"));
 			Player.Drag(200, 200, 800, 200, 1f);
 			Player.Drag(800, 200, 200, 200, 1f);
 			Assert.Equal(4, GameObject.Find("Eyes").GetComponent<SpriteAnimsHelper>().GetLengthFrames());   // halfway: LookUp
@@ -83,6 +94,7 @@ namespace Tests
 			Player.Drag(cream.x, cream.y, 100, cream.y, 2f);
 			Player.Drag(116, cream.y, 896, cream.y, 2f);   // the cream runs out: the tube comes back
 			Player.Wait(2.2f);
+			GameObject.Find("FrogSpot1").GetComponent<FrogSpot>().ModPower(-1000f);   // worn off, still fading as the next cream comes
 			Player.Tap(tube.x, tube.y);
 			Player.Wait(0.7f);
 			DragTo("FrogCream(Clone)", new Vector3(100, cream.y), 2f);
@@ -130,6 +142,8 @@ namespace Tests
 				Player.Move(0, Player.Where("Eye" + i).x, flask.y);
 				Player.Wait(1f);
 				if (i == 0) Assert.True(iris.position.x < restX);   // looks to the flask at its left
+				if (i == 0) Assert.Equal(GameObject.Find("Eye1").GetComponent<Eye>().NotHealedColor,
+					GameObject.Find("Iris1").GetComponent<MeshFilter>().sharedMesh.colors[0]);   // only the healed eye darkens
 			}
 			for (int i = 0; i < 4; i++)
 				Assert.Null(GameObject.Find("Eye" + i).GetComponent<Collider2D>());   // hit: healed
@@ -142,15 +156,18 @@ namespace Tests
 		{
 			Player.Load("Heal_Dog");
 			Player.Wait(4f);
+			var hairs = GameObject.Find("HairMeshHolder").GetComponent<MeshFilter>().sharedMesh.vertices;
+			Assert.DoesNotContain(Vector3.zero, hairs);   // every hair found its own place
 			var jar = Player.Where("Burken");
-			foreach (float wait in new[] { 1.2f, 1.2f, 2.2f, 2.2f, 1.2f, 0f })   // fleas hop: found right before each drag
+			for (int i = 0; i < 60 && Application.loadedLevelName == "Heal_Dog"; i++)
 			{
-				DragTo("Bug(Clone)", jar);
-				Player.Wait(wait);
+				if (GameObject.Find("Bug(Clone)") != null)
+					DragTo("Bug(Clone)", jar);   // fleas hop: found right before each drag
+				Player.Wait(0.5f);
 			}
 			EndsInFeeding(6f);
 			Assert.Equal(2, Count("anim Foot(Clone) hundFootScratch"));   // waves 2 and 3
-			Assert.Equal(6, Count("sound BugJar"));
+			Assert.Equal(5, Count("sound BugJar"));   // every flea of the three waves
 		}
 
 		[Fact]

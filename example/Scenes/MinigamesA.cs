@@ -354,6 +354,7 @@ namespace Example
 			headAnim.clip.wrapMode = WrapMode.Loop;
 			headAnim.playAutomatically = true;
 
+			var irisMesh = Parts.Quad("Iris");   // one mesh asset for every iris
 			for (int i = 0; i < 4; i++)
 			{
 				var eyeGo = Obj("Eye" + i, -2.4f + 1.6f * i, 0.5f, 2);
@@ -361,7 +362,7 @@ namespace Example
 				Parts.Anim(eyeGo, Art.Clip("OpenToTired", 0.5f), Art.Clip("TiredBlink", 0.3f), Art.Clip("TiredToOpen", 0.5f),
 					Art.Clip("OpenBlink", 0.3f), Art.Clip("Close", 0.4f), Art.Clip("Open", 0.4f));
 				var iris = Obj("Iris" + i, 0, 0, -0.1f, eyeGo.transform);
-				iris.AddComponent<MeshFilter>().sharedMesh = Parts.Quad("Iris" + i);
+				iris.AddComponent<MeshFilter>().sharedMesh = irisMesh;
 				iris.AddComponent<MeshRenderer>();
 				var eye = eyeGo.AddComponent<Eye>();
 				eye.NotHealedColor = new Color(0.7f, 0.3f, 0.3f);

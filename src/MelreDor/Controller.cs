@@ -314,9 +314,9 @@ namespace MelreDor
 				this.OnVideoDidDisappear();
 			}
 			
-			// Only Visible restores the tiles that InvokeOnVideoWillAppear turned off; other
-			// states leave them off.
-			if (State == ControllerState.Visible)
+			// The visible states restore the tiles that InvokeOnVideoWillAppear turned off (promo
+			// only in Visible); other states leave them off.
+			if (State == ControllerState.Visible || State == ControllerState.SansPromoVisible)
 			{
 				ReloadParentsContent(false);
 				ReloadPromoContent(false);

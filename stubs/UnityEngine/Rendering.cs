@@ -120,7 +120,9 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 		public int[] triangles { get; set; } = new int[0];
-		public Color[] colors { get; set; } = new Color[0];
+		// Copies in and out, as Unity's: a change shows only once set back, and copies never share it.
+		Color[] m_Colors = new Color[0];
+		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = (Color[])value.Clone(); } }
 		public int vertexCount { get { return vertices.Length; } }
 		Bounds m_Bounds;
 		bool m_BoundsSet;
